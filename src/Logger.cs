@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Log sink that currently prints nothing.
+/// </summary>
+public class Logger : MonoBehaviour
+{
+    public static void Print(string message)
+    {
+    }
+}
