@@ -35,14 +35,14 @@ public static class Program
             }
     }
 
-    // Loads the level and steps frames until it is ready.
+    // Loads the level and steps frames until it is ready, for as long as a key's frames at most.
     public static void Load()
     {
         Engine.scenes = new List<Action> { Level, EndScreen };
         AudioManagerPrefab();
         SceneManager.LoadScene(0);
         Engine.Step(Frame);
-        while (!PlayerController.singleton.isLvlReady)
+        for (float t = 0; t < KeySeconds && !PlayerController.singleton.isLvlReady; t += Frame)
             Engine.Step(Frame);
     }
 
