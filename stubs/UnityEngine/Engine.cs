@@ -168,7 +168,6 @@ namespace UnityEngine
         internal override bool keepWaiting => predicate();
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public Type type;
