@@ -90,18 +90,19 @@ namespace UnityEngine
             float nearest = maxDistance;
             foreach (Collider c in Colliders(layerMask))
             {
-                if (Enumerable.Range(0, 3).All(i => c.min[i] < origin[i] && origin[i] < c.max[i]))
+                Vector3 min = c.min, max = c.max;
+                if (Enumerable.Range(0, 3).All(i => min[i] < origin[i] && origin[i] < max[i]))
                     continue;
                 float near = 0, far = nearest;
                 for (int i = 0; i < 3 && near <= far; i++)
                 {
                     if (d[i] == 0)
                     {
-                        if (origin[i] < c.min[i] || origin[i] > c.max[i])
+                        if (origin[i] < min[i] || origin[i] > max[i])
                             far = -1;
                         continue;
                     }
-                    float t1 = (c.min[i] - origin[i]) / d[i], t2 = (c.max[i] - origin[i]) / d[i];
+                    float t1 = (min[i] - origin[i]) / d[i], t2 = (max[i] - origin[i]) / d[i];
                     near = Math.Max(near, Math.Min(t1, t2));
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
