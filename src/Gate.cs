@@ -21,6 +21,7 @@ public class Gate : MonoBehaviour
 
     public void Open()
     {
+        StopAllCoroutines();
         lasers.SetActive(false);
     }
 

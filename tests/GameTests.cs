@@ -192,6 +192,12 @@ public class GameTests
         gate.Close();
         Program.Run(1);
         Assert.False(gate.lasers.activeSelf);
+
+        // Opened again before the player leaves, it stays open.
+        gate.Open();
+        Press(KeyCode.W, KeyCode.S);
+        Assert.False(gate.lasers.activeSelf);
+        gate.Close();
         Press(KeyCode.W);
         Assert.True(gate.lasers.activeSelf);
     }

@@ -133,6 +133,11 @@ namespace UnityEngine
             if (routine.MoveNext())
                 Engine.coroutines.Add((this, routine));
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.RemoveAll(c => c.owner == this);
+        }
     }
 
     public class ScriptableObject : Object
