@@ -32,7 +32,7 @@ public class FenceGate : MonoBehaviour
         // Jumps to the start of the opposite motion so toggling mid-animation stays consistent.
         SetY(topHeight);
 
-        transform.DOComplete();
+        gate.DOComplete();
         gate.DOMoveY(bottomHeight, animationDuration);
 
         SpinGear(gear1, 0, +90);
@@ -43,7 +43,7 @@ public class FenceGate : MonoBehaviour
     {
         SetY(bottomHeight);
 
-        transform.DOComplete();
+        gate.DOComplete();
         gate.DOMoveY(topHeight, animationDuration);
 
         SpinGear(gear1, +90, 0);
