@@ -62,8 +62,8 @@ public class MovingObject : MonoBehaviour
     {
         if (rb)
         {
-            // sqrMagnitude over 10 means speed above about 3.16, which is then set to 10.
-            if (rb.linearVelocity.sqrMagnitude > 10.0f)
+            // sqrMagnitude over 100 means speed above 10, which is then limited to 10.
+            if (rb.linearVelocity.sqrMagnitude > 100.0f)
             {
                 rb.linearVelocity = rb.linearVelocity.normalized * 10f;
             }
