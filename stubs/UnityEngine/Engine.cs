@@ -298,7 +298,7 @@ namespace UnityEngine
                 if (b.started && b.Running)
                     Call(b, "Update");
             foreach (var c in coroutines.ToArray())
-                if (c.owner == null || !(c.routine.Current is YieldInstruction y && y.keepWaiting) && !c.routine.MoveNext())
+                if (coroutines.Contains(c) && (c.owner == null || !(c.routine.Current is YieldInstruction y && y.keepWaiting) && !c.routine.MoveNext()))
                     coroutines.Remove(c);
             keys.Clear();
 
