@@ -152,12 +152,12 @@ public class AudioManager : MonoBehaviour
             m.audioSource.PlayOneShot(m.challengeClips[m.challengeToPlay], m.volume);
         m.challengeToPlay++;
         // Adds one unused pack per challenge until all four are in use.
-        if (m.packsSelected.Count < 4)
+        if (m.packsSelected.Count < notesPacksCount)
         {
             int pack;
             do
             {
-                pack = UnityEngine.Random.Range(0, 4);
+                pack = UnityEngine.Random.Range(0, notesPacksCount);
             } while (m.packsSelected.Contains(pack));
             m.packsSelected.Add(pack);
             m.noise.Add((pack, 0));
