@@ -9,8 +9,8 @@ using Xunit;
 // The engine stand-in is one shared world.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One short test a job, through the level that examples/Play builds, driven by keys and frames as the
-// start drives it. Each test begins on a level that is ready.
+// One short test for each thing the game does, through the level that examples/Play builds, driven
+// by keys and frames as the example drives it. Each test begins on a level that is ready.
 public class GameTests
 {
     private readonly StringWriter output = new StringWriter();

@@ -1,4 +1,4 @@
-// The start: it does the engine's part and no more. In place of the engine's scene files it builds
+// The example does the engine's part and no more. In place of the engine's scene files it builds
 // the level (build index 0) and the end screen (build index 1), wiring their events as the scenes'
 // inspector would, and gives the AudioManager prefab to Resources.Load. Then each typed key
 // (w a s d r 1 2) is held for one frame, frames are stepped until the longest sequence has ended,
