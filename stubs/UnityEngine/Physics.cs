@@ -69,7 +69,11 @@ namespace UnityEngine
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
         {
             Vector3 min = center - halfExtents, max = center + halfExtents;
-            return Colliders(layerMask).Where(c => Enumerable.Range(0, 3).All(i => c.min[i] < max[i] && c.max[i] > min[i])).ToArray();
+            return Colliders(layerMask).Where(c =>
+            {
+                Vector3 cMin = c.min, cMax = c.max;
+                return Enumerable.Range(0, 3).All(i => cMin[i] < max[i] && cMax[i] > min[i]);
+            }).ToArray();
         }
 
         public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask)
