@@ -1,6 +1,6 @@
 // Plain stand-in for the Unity engine (not Unity itself): objects, components, the transform
 // hierarchy and the frame loop, with only the members that the game calls. The class Engine is the
-// host's side, for the start and the tests: the build's scene list, prefabs, key presses and one
+// host's side, for the example and the tests: the build's scene list, prefabs, key presses and one
 // frame step. Frames are stepped, not timed, so every run repeats.
 using System;
 using System.Collections;
